@@ -149,10 +149,8 @@ public class Enemy : MonoBehaviour {
 			}
 			else
 			{
-				if(gc != null)
+				if(vPlayer != null)
 				{
-					// Assumes a player exists whenever the controller does; vGCPlayer is not
-					// null-checked here.
 					Vector3 dirToPlayer = vGCPlayer.transform.localPosition-transform.localPosition;
 					dirToPlayer.Normalize();
 
@@ -183,7 +181,7 @@ public class Enemy : MonoBehaviour {
 					// Player gets credits for keeping us alive!!
 					gc.AddActiveHPS(deltaTime*m_iHitPoints);
 				}
-				if(m_ShootInterval > 0)
+				if(m_ShootInterval > 0 && vPlayer != null)
 				{
 					m_fNextVolley -= deltaTime;
 					if(m_fNextVolley <= 0.0f)
@@ -220,7 +218,7 @@ public class Enemy : MonoBehaviour {
 			{
 				foreach(Bullet b in Bullet.s_AllBullets)
 				{
-					if(b.m_PlayerShot)
+					if(b.m_PlayerShot && !m_bDead)
 					{
 						Vector3 relPos = b.transform.localPosition-transform.localPosition;
 						if(relPos.sqrMagnitude < m_fCollisionRadiusSquared)
@@ -231,8 +229,6 @@ public class Enemy : MonoBehaviour {
 							m_iHitPoints--;
 							if(m_iHitPoints <= 0)
 							{
-								// Further hits in the same frame can call DoDeath again, adding
-								// score and a coin twice.
 								DoDeath();
 							}
 						}

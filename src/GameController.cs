@@ -83,6 +83,7 @@ public class GameController : MonoBehaviour {
 		m_iCurrentLevel = 0;
 		m_fScoreFlash = 0.0f;
 		m_fHPSAccum = m_fHPSTick = 0.0f;
+		m_fDeadTimer = m_fGameOverTimer = 0.0f;
 
 		InitLevel();
 		SpawnPlayer(true);

@@ -36,10 +36,10 @@ static public class Program
 				Input.mousePosition = new Vector3(Number(words[1]), Number(words[2]), 0.0f);
 				break;
 			case "down":
-				Input.Press(Enum.Parse<KeyCode>(words[1]));
+				Input.Press(Enum.Parse<KeyCode>(words[1], true));
 				break;
 			case "up":
-				Input.Release(Enum.Parse<KeyCode>(words[1]));
+				Input.Release(Enum.Parse<KeyCode>(words[1], true));
 				break;
 			default:
 				Console.WriteLine("unknown command: "+line+" (wait S, mouse X Y, down K, up K)");

@@ -39,11 +39,6 @@ namespace UnityEngine
 		static public Vector3 operator *(Vector3 a, float f) { return new Vector3(a.x*f, a.y*f, a.z*f); }
 		static public Vector3 operator *(float f, Vector3 a) { return a*f; }
 		static public Vector3 operator /(Vector3 a, float f) { return new Vector3(a.x/f, a.y/f, a.z/f); }
-
-		public override string ToString()
-		{
-			return string.Format("({0:0.0}, {1:0.0}, {2:0.0})", x, y, z);
-		}
 	}
 
 	public struct Quaternion

@@ -39,7 +39,7 @@ namespace UnityEngine
 					Call(c, "Update");
 				}
 			}
-			foreach(Component c in s_Components.ToArray())
+			foreach(Component c in s_Components)
 			{
 				if(c is Rigidbody && c.gameObject.activeInHierarchy)
 				{

@@ -83,7 +83,6 @@ public class GameController : MonoBehaviour {
 		m_iCurrentLevel = 0;
 		m_fScoreFlash = 0.0f;
 		m_fHPSAccum = m_fHPSTick = 0.0f;
-		m_fDeadTimer = m_fGameOverTimer = 0.0f;
 
 		InitLevel();
 		SpawnPlayer(true);
@@ -94,6 +93,7 @@ public class GameController : MonoBehaviour {
 	void InitMenu()
 	{
 		FlushLevel();
+		m_fDeadTimer = m_fGameOverTimer = 0.0f;
 		m_eState = GameState.Menu;
 	}
 	

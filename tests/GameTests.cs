@@ -245,8 +245,22 @@ public class GameTests
 	}
 
 	[Fact]
-	public void NewGameAfterEscapeDuringGameOverStartsClear()
+	public void NewGameAfterEscapeDuringDeathOrGameOverStartsClear()
 	{
+		// Escape in the last frame of the death timer, counted from the first death's popup.
+		StartGame();
+		StepUntil(() => Popups().Contains("-25,000"), 60.0f);
+		GameObject dead = Player();
+		int iFrames = 0;
+		for(; Player() == dead; iFrames++)
+		{
+			Step(1.0f/60.0f);
+		}
+		StepUntil(() => Popups().Contains("-25,000"), 60.0f);
+		Step((iFrames-1)/60.0f);
+		Tap(KeyCode.Escape);
+		Assert.True(Shows("Start Game"));
+
 		StartGame();
 		StepUntil(() => Shows("Game Over!"), 60.0f);
 		Tap(KeyCode.Escape);

@@ -127,7 +127,7 @@ public class Enemy : MonoBehaviour {
 					m_fSpawnDuration = 0.0f;
 					// Once destroyed, the warning is never touched again because m_fSpawnDuration
 					// stays at 0 and this branch is skipped.
-					GameObject.Destroy(m_SpawnWarning.gameObject);
+					GameObject.Destroy(m_SpawnWarning);
 				}
 
 				if(m_fSpawnDuration > 1.0f)
@@ -140,8 +140,8 @@ public class Enemy : MonoBehaviour {
 					m_MainMesh.SetActive(true);
 
 					float spawnanim = 1.0f-m_fSpawnDuration;
-					// The sine term overshoots to about double scale midway (0.5 gives 1.5+1=...
-					// wait: 0.5+1=1.5) and lands at exactly 1.0 when spawning ends.
+					// The sine term overshoots to 1.5 times scale midway (0.5+1) and lands at
+					// exactly 1.0 when spawning ends.
 					spawnanim += Mathf.Sin(spawnanim*Mathf.PI)*1.0f;
 					m_MainMesh.transform.localScale = m_vInitialScale*spawnanim;
 				}
@@ -259,8 +259,8 @@ public class Enemy : MonoBehaviour {
 		}
 		
 		// Spawn a coin
-		GameObject vFruit = GameController.GetInstance().GetCoin(m_Score > 700);
-		GameObject newCoin = MonoBehaviour.Instantiate(vFruit) as GameObject;
+		GameObject vCoin = GameController.GetInstance().GetCoin(m_Score > 700);
+		GameObject newCoin = MonoBehaviour.Instantiate(vCoin) as GameObject;
 		newCoin.transform.parent = GameController.GetInstance().GetActiveLevel().transform;
 		newCoin.transform.localPosition = transform.localPosition;
 		newCoin.transform.localRotation = Quaternion.identity;

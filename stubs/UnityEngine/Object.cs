@@ -54,7 +54,6 @@ namespace UnityEngine
 			Engine.s_Objects.Add(this);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeInHierarchy { get { return m_bActive && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Camera camera { get { return GetComponent<Camera>(); } }

@@ -248,16 +248,16 @@ public class GameController : MonoBehaviour {
 
 	void UpdateCamera(float fTimeStep, bool bFirstTime)
 	{
-		float mouse = 0.35f;
-		float twin = 0.35f;
+		float camfollow = 0.35f;
+		float lookfollow = 0.35f;
 		float overview = 0.8f;
 
 
 		// The camera blends 80% of the level camera position with 35% of the player position,
 		// giving a view that drifts with the player.
-		Vector3 v3LevelCam = (overview)*m_LevelCamera.transform.position;
-		Vector3 v3PlayerCamAt = m_Player.transform.position*twin;
-		Vector3 v3PlayerCam = v3LevelCam+(m_Player.transform.position*mouse);
+		Vector3 v3LevelCam = overview*m_LevelCamera.transform.position;
+		Vector3 v3PlayerCamAt = m_Player.transform.position*lookfollow;
+		Vector3 v3PlayerCam = v3LevelCam+(m_Player.transform.position*camfollow);
 
 		v3PlayerCamAt.y -= 8.0f;
 
@@ -315,14 +315,12 @@ public class GameController : MonoBehaviour {
 	public void AddScore(int iScore, bool bPopup, Vector3 vPos)
 	{
 		m_iScore += iScore;
-		GameObject vPop = m_ScorePopup;
-
-		GameObject Pop = MonoBehaviour.Instantiate(vPop) as GameObject;
+		GameObject newPopup = MonoBehaviour.Instantiate(m_ScorePopup) as GameObject;
 		// The popup is lifted 2.5 units so it shows above the object.
 		vPos.y += 2.5f;
-		Pop.GetComponent<ScorePopup>().Init(iScore);
-		Pop.transform.parent = m_ActiveLevel.transform;
-		Pop.transform.localPosition = vPos;
+		newPopup.GetComponent<ScorePopup>().Init(iScore);
+		newPopup.transform.parent = m_ActiveLevel.transform;
+		newPopup.transform.localPosition = vPos;
 
 		// Only score increases flash, since a rise is the bad outcome.
 		if(iScore > 0)
@@ -354,29 +352,29 @@ public class GameController : MonoBehaviour {
 		}
 		else
 		{		
-			Color dThem = new Color(1.0f, 0.8f, 0.8f, 1.0f);
-			Color dUs = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-			Color dTransit = new Color(1.0f, 0.0f, 0.0f, 1.0f);
+			Color cAccent = new Color(1.0f, 0.8f, 0.8f, 1.0f);
+			Color cText = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+			Color cFlash = new Color(1.0f, 0.0f, 0.0f, 1.0f);
 
 			float Left = Util.GetLeft();
 
-			GUI.color = dThem;
+			GUI.color = cAccent;
 			GUI.Label(new Rect(Left, 10.0f, 250.0f, 30.0f), "Score", "SmallLabel");
-			GUI.color = Color.Lerp(dUs, dTransit, m_fScoreFlash);
+			GUI.color = Color.Lerp(cText, cFlash, m_fScoreFlash);
 			GUI.Label(new Rect(Left, 30.0f, 250.0f, 60.0f), m_iScore.ToString("#,##0"));
 
 			float Right = Util.GetRight();
 
-			GUI.color = dThem;
+			GUI.color = cAccent;
 			GUI.Label(new Rect(Right-150, 10.0f, 150.0f, 30.0f), "Lives", "SmallLabel");
-			GUI.color = dUs;
+			GUI.color = cText;
 			GUI.Label(new Rect(Right-150, 30.0f, 150.0f, 60.0f), m_iLives.ToString());
 
 			if(m_fGetReadyTimer > 0.0f)
 			{
 				// Layout assumes a 960-wide virtual screen centred at 480.
 				float midpoint = 480.0f;
-				GUI.color = dUs;
+				GUI.color = cText;
 				if(m_fGetReadyTimer < 1.0f)
 				{
 					// Fade out
@@ -389,13 +387,13 @@ public class GameController : MonoBehaviour {
 			if(m_fGameOverTimer > 0)
 			{
 				float midpoint = 480.0f;
-				GUI.color = dThem;
+				GUI.color = cAccent;
 				GUI.Label(new Rect(midpoint-500, 230, 1000, 60), "Game Over!");
 
 				// Less than or equal also matches when the new record was just set at game over.
 				if(m_iScore <= m_iLowestScore)
 				{
-					GUI.color = dUs;
+					GUI.color = cText;
 					GUI.Label(new Rect(midpoint-500, 280, 1000, 60), "New Low Score!: "+m_iScore.ToString("#,##0"));
 				}
 			}
@@ -407,22 +405,22 @@ public class GameController : MonoBehaviour {
 	public void OnGUIMainMenu()
 	{
 		
-		Color dThem = new Color(1.0f, 0.8f, 0.8f, 1.0f);
-		Color dUs = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+		Color cAccent = new Color(1.0f, 0.8f, 0.8f, 1.0f);
+		Color cText = new Color(1.0f, 1.0f, 1.0f, 1.0f);
 		
 		float midpoint = 480.0f;
 
-		GUI.color = dUs;
+		GUI.color = cText;
 		GUI.Label(new Rect(midpoint-500, 110.0f, 1000, 50.0f), "Weapons of Minimal Destruction");
 		
-		GUI.color = dThem;
+		GUI.color = cAccent;
 		GUI.Label(new Rect(midpoint-500, 150.0f, 1000, 30.0f), "Made by alronia for Ludum Dare #26", "SmallLabel");
-		GUI.color = dThem;
+		GUI.color = cAccent;
 		GUI.Label(new Rect(midpoint-500, 200.0f, 1000, 30.0f), "Low Score:", "SmallLabel");
-		GUI.color = dUs;
+		GUI.color = cText;
 		GUI.Label(new Rect(midpoint-500, 222.0f, 1000, 50.0f), m_iLowestScore.ToString("#,##0"));
 
-		GUI.color = dUs;
+		GUI.color = cText;
 		GUI.Label(new Rect(midpoint-500, 300.0f, 1000, 30.0f), "Aim for a minimal score - Kill only the biggest threats!", "SmallLabel");
 		GUI.Label(new Rect(midpoint-500, 320.0f, 1000, 30.0f), "Decrease your score by keeping lots of enemies alive!", "SmallLabel");
 		GUI.Label(new Rect(midpoint-500, 360.0f, 1000, 30.0f), "Avoid nasty score-giving coin pickups!", "SmallLabel");
@@ -433,7 +431,7 @@ public class GameController : MonoBehaviour {
 			InitGame();
 			m_AudioSrc.PlayOneShot(m_PressStart);
 		}
-		GUI.color = dThem;
+		GUI.color = cAccent;
 		GUI.Label(new Rect(midpoint-500, 500, 1000, 30.0f), "Controls: WASD to move, Mouse to aim/fire", "SmallLabel");
 	}
 	#endregion
